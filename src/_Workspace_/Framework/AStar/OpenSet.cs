@@ -1,23 +1,24 @@
 using System.Collections.Generic;
 using Common;
 using JalnoRix.Graph;
+using JalnoRix.Utils;
 
 namespace JalnoRix.AStar
 {
     public class OpenSet<T>
     {
-        private readonly GrowingHeap<AStarNode<T>> heap;
+        private readonly BinaryHeap<AStarNode<T>> heap;
         private readonly Dictionary<GraphNode<T, Link>, AStarNode<T>> map;
 
         public OpenSet()
         {
-            heap = new GrowingHeap<AStarNode<T>>(10);
+            heap = new BinaryHeap<AStarNode<T>>(AStarNodeComparator<T>.GetInstance());
             map = new Dictionary<GraphNode<T, Link>, AStarNode<T>>();
         }
 
         public void Push(AStarNode<T> node)
         {
-            heap.Push(node, node.F);
+            heap.Push(node);
             map[node.graphNode] = node;
         }
 
@@ -29,7 +30,7 @@ namespace JalnoRix.AStar
 
         public bool IsEmpty()
         {
-            return heap.Count == 0;
+            return heap.IsEmpty();
         }
 
         public AStarNode<T> RemoveNodeWithLeastF()

@@ -22,6 +22,10 @@ namespace JalnoRix.Test {
 			return tiles[linearIndex];
 		}
 
+		public void Set(TestTile tile, int x, int y) {
+			tiles[ComputeLinearIndex(x, y)] = tile;
+		}
+
 		int ComputeLinearIndex(int x, int y) {
 			return y * width + x;
 		}
