@@ -13,11 +13,11 @@ namespace Unity.Jobs
     {
         internal Task task;
 
-        public bool IsCompleted => task == null || task.IsCompleted;
+        public bool IsCompleted => task.IsCompleted;
 
         public void Complete()
         {
-            task?.Wait();
+            task.Wait();
         }
     }
 
