@@ -14,6 +14,20 @@ public class QueueTests
         public void OnQueueCountChanged(int queueCount) => counts.Add(queueCount);
     }
 
+    // Holds a search on its worker thread until the gate opens.
+    class GatedCalculator : HeuristicCostCalculator<TestTile>
+    {
+        public readonly ManualResetEventSlim gate = new ManualResetEventSlim();
+        public volatile bool entered;
+
+        public float ComputeCost(TestTile start, TestTile goal)
+        {
+            entered = true;
+            gate.Wait();
+            return calculator.ComputeCost(start, goal);
+        }
+    }
+
     static readonly TileHeuristicCostCalculator calculator = TileHeuristicCostCalculator.GetInstance();
 
     // Waits, at most five seconds, until the condition holds.
@@ -89,5 +103,31 @@ public class QueueTests
 
         queue.Update();
         Assert.Equal(new[] { 1, 2, 3, 2, 1 }, observer.counts);
+    }
+
+    [Fact]
+    public void JobQueueRecyclesACancelledResolutionOnlyOnceItsJobIsOver()
+    {
+        var graph = new TileGraph(3, 3);
+        var queue = new AStarJobQueue<TestTile>();
+        var gated = new GatedCalculator();
+        var running = queue.Enqueue(graph[0, 0], graph[2, 2], gated);
+        queue.Update();
+        WaitUntil(() => gated.entered);
+
+        running.MarkAsCancelled();
+        queue.Update();
+        var waiting = queue.Enqueue(graph[0, 0], graph[2, 2], calculator);
+        Assert.NotSame(running, waiting);
+        waiting.MarkAsCancelled();
+
+        gated.gate.Set();
+        WaitUntil(() => running.IsDone);
+        queue.Update();
+        Assert.Same(running, queue.Enqueue(graph[0, 0], graph[2, 2], calculator));
+
+        WaitUntil(() => waiting.IsDone);
+        queue.Update();
+        Assert.Same(waiting, queue.Enqueue(graph[0, 0], graph[2, 2], calculator));
     }
 }

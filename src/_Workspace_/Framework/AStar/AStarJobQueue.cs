@@ -136,7 +136,7 @@ namespace JalnoRix.AStar
             for (int i = count - 1; i >= 0; i--)
             {
                 var item = recycleCandidates[i];
-                if (item.IsCancelled || item.IsForRecycle)
+                if ((item.IsCancelled || item.IsForRecycle) && item.IsDone)
                 {
                     itemsToRecycle.Add(item);
                     recycleCandidates.RemoveAt(i);
@@ -171,7 +171,11 @@ namespace JalnoRix.AStar
 
             public void Execute()
             {
-                if (resolution.IsCancelled) return;
+                if (resolution.IsCancelled)
+                {
+                    resolution.MarkAsDone();
+                    return;
+                }
 
                 try
                 {
