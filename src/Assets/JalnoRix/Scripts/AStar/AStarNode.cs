@@ -45,7 +45,7 @@ namespace JalnoRix.AStar
 
         public bool IsSameInstance(AStarNode<T> a, AStarNode<T> b)
         {
-            return (object)a.graphNode == (object)b.graphNode;
+            return a.graphNode == b.graphNode;
         }
 
         public static AStarNodeComparator<T> GetInstance()

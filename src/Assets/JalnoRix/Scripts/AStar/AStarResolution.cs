@@ -202,7 +202,7 @@ namespace JalnoRix.AStar
         {
             if (goal != null)
             {
-                return (object)node.graphNode == (object)goal.RawNode;
+                return node.graphNode == goal.RawNode;
             }
             else
             {
