@@ -136,19 +136,19 @@ namespace JalnoRix.AStar {
 				}
 
 				float temporaryG = current.G + arc.Weight.GetDistance();
-				float heristicH = goal == null ? 0 : calculator.ComputeCost(neighbor.Value, goal.Position);
+				float heuristicH = goal == null ? 0 : calculator.ComputeCost(neighbor.Value, goal.Position);
 
 				// phần tử bị đánh giá rồi trùng lặp, với chi phí mới tốt hơn, thì thêm phần tử mới vào
 
 				if (openSet.Contains(neighbor)) {
 					var existingNode = openSet.Get(neighbor);
 					if (temporaryG < existingNode.G) {
-						var newNode = CreateNode(neighbor, current.index, temporaryG, heristicH);
+						var newNode = CreateNode(neighbor, current.index, temporaryG, heuristicH);
 						openSet.Push(newNode);
 					}
 
 				} else {
-					var newNode = CreateNode(neighbor, current.index, temporaryG, heristicH);
+					var newNode = CreateNode(neighbor, current.index, temporaryG, heuristicH);
 					openSet.Push(newNode);
 				}
 			}
